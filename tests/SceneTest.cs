@@ -1,0 +1,34 @@
+using InControl;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The engine state is static, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from a fresh scene, cleared PlayerPrefs and no input.
+/// </summary>
+public abstract class SceneTest
+{
+    protected SceneTest()
+    {
+        SceneManager.LoadScene("Test");
+        PlayerPrefs.DeleteAll();
+        Time.timeScale = 1f;
+        Input.keysDown.Clear();
+        Input.mouseButtonsDown.Clear();
+        Input.buttonsHeld.Clear();
+        Input.axes.Clear();
+        Input.joystickNames = new string[0];
+        InputManager.ActiveDevice = new InputDevice();
+        Gizmos.lines.Clear();
+        Application.hasQuit = false;
+    }
+
+    protected static void Frames(float seconds, float step = 0.1f)
+    {
+        for (float t = 0; t < seconds - 0.001f; t += step)
+            Engine.Step(step);
+    }
+}
