@@ -58,6 +58,7 @@ public class WeaponsController : MonoBehaviour
         // Needs a PlayerController on the same object. While the player is dead, firing stops and
         // the timers and ammo text freeze.
         if (GetComponent<PlayerController>().isAlive) {
+            SwitchWeapons();
             UseWeapons();
             UpdateAmmoCounterDisplay();
             UpdateRateOfFireTimers();

@@ -26,6 +26,11 @@ public abstract class SceneTest
         Application.hasQuit = false;
     }
 
+    protected static void AssertNear(Vector3 expected, Vector3 actual)
+    {
+        Assert.True((expected - actual).magnitude < 0.01f, $"expected ({expected.x}, {expected.y}, {expected.z}), got ({actual.x}, {actual.y}, {actual.z})");
+    }
+
     protected static void Frames(float seconds, float step = 0.1f)
     {
         for (float t = 0; t < seconds - 0.001f; t += step)
