@@ -73,9 +73,8 @@ public class DayNightCycleController : MonoBehaviour {
         Color botLeft = renderTex2D.GetPixel(10, 16);
         Color midMid = renderTex2D.GetPixel(16 + 0, 7 + 0);
         Color botRight = renderTex2D.GetPixel(25 + 0, 8 + 0);
-       // As grouped, only the last sample is divided by 4 and only the first is scaled by
-       // lightMultiplier; four white samples give 1 + 1 + 1 + 0.25 = 3.25.
-       float sensorsSensed =  (lightMultiplier * (((topLeft.r + topLeft.g + topLeft.b) / 3))  + (botLeft.r + botLeft.g + botLeft.b) / 3 + (midMid.r + midMid.g + midMid.b) / 3 + (botRight.r + botRight.g + botRight.b) / 3 / 4);
+       // The mean of the four samples, scaled by lightMultiplier; four white samples give 1.
+       float sensorsSensed =  lightMultiplier * (((topLeft.r + topLeft.g + topLeft.b) / 3)  + (botLeft.r + botLeft.g + botLeft.b) / 3 + (midMid.r + midMid.g + midMid.b) / 3 + (botRight.r + botRight.g + botRight.b) / 3) / 4;
 
         ambientLightOutputValue = skyboxExposureOffset + sensorsSensed;
         // Writes into the shared skybox material, so the change applies to every camera using it.
