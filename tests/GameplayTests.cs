@@ -10,16 +10,6 @@ using Xunit;
 /// </summary>
 public class GameplayTests : SceneTest
 {
-    static GameScene Play()
-    {
-        GameScene game = GameScene.Build();
-        Engine.Step(0.1f);
-        game.ui.SetDifficulty(game.gm.difficultyLevel_Unlocked);
-        game.ui.PressPlayButton(1);
-        Engine.Step(0.1f);
-        return game;
-    }
-
     static Collider Player()
     {
         var player = new GameObject("Player") { tag = "Player" };
@@ -37,7 +27,7 @@ public class GameplayTests : SceneTest
     [Fact]
     public void WeaponsFireFromTheSpawnPointsAndSwitch()
     {
-        WeaponsController weapons = Play().weapons;
+        WeaponsController weapons = Play(GameScene.Build()).weapons;
         weapons.transform.Rotate(0, 90, 0);
         Frames(1f);
         Input.buttonsHeld.Add("Fire1");
@@ -72,7 +62,7 @@ public class GameplayTests : SceneTest
     [Fact]
     public void WeaponsKeepTheirRateOfFireAndTriggerThresholds()
     {
-        WeaponsController weapons = Play().weapons;
+        WeaponsController weapons = Play(GameScene.Build()).weapons;
         Input.buttonsHeld.Add("Fire1");
         Frames(0.3f, 0.02f);
         Assert.Equal(95, weapons.ammo_MGBullets);
@@ -100,7 +90,7 @@ public class GameplayTests : SceneTest
     [Fact]
     public void NothingFiresWithoutAmmoOrWhileThePlayerIsDead()
     {
-        GameScene game = Play();
+        GameScene game = Play(GameScene.Build());
         game.weapons.ammo_MGBullets = 0;
         Input.buttonsHeld.Add("Fire1");
         Frames(0.3f);
@@ -255,7 +245,7 @@ public class GameplayTests : SceneTest
     [Fact]
     public void LevelEndWinsUnlocksTheNextDifficultyAndLoadsTheNextScene()
     {
-        GameScene game = Play();
+        GameScene game = Play(GameScene.Build());
         LevelEndZone zone = game.zone;
         Light tower = game.tower.GetComponent<Light>();
         Frames(0.6f);
@@ -287,7 +277,7 @@ public class GameplayTests : SceneTest
     public void LevelEndUnlocksOnlyFromTheHighestUnlockedAndShowsTheImpossibleWin()
     {
         PlayerPrefs.SetInt("diffUnlocked", 1);
-        GameScene game = Play();
+        GameScene game = Play(GameScene.Build());
         game.gm.difficultyLevel_Current = 0;
         game.zone.gameObject.SendMessage("OnTriggerEnter", game.playerCollider);
         Assert.Equal(1, game.gm.difficultyLevel_Unlocked);
@@ -295,7 +285,7 @@ public class GameplayTests : SceneTest
 
         SceneManager.LoadScene("Test");
         PlayerPrefs.SetInt("diffUnlocked", 2);
-        game = Play();
+        game = Play(GameScene.Build());
         game.zone.gameObject.SendMessage("OnTriggerEnter", game.playerCollider);
         Assert.Equal(2, game.gm.difficultyLevel_Unlocked);
         Assert.False(GameObject.Find("UI_DifficultyUnlocked").GetComponent<Image>().enabled);

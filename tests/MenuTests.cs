@@ -14,14 +14,6 @@ public class MenuTests : SceneTest
         get { return EventSystem.current.currentSelectedGameObject; }
     }
 
-    static GameScene Play(GameScene game)
-    {
-        Engine.Step(0.1f);
-        game.ui.PressPlayButton(1);
-        Engine.Step(0.1f);
-        return game;
-    }
-
     [Fact]
     public void MainMenuStartLoadsSavedSettingsAndUnlockedDifficulties()
     {

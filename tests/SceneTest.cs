@@ -26,6 +26,16 @@ public abstract class SceneTest
         Application.hasQuit = false;
     }
 
+    // The main menu starts, the highest unlocked difficulty is chosen and Play is pressed.
+    protected static GameScene Play(GameScene game)
+    {
+        Engine.Step(0.1f);
+        game.ui.SetDifficulty(game.gm.difficultyLevel_Unlocked);
+        game.ui.PressPlayButton(1);
+        Engine.Step(0.1f);
+        return game;
+    }
+
     protected static void AssertNear(Vector3 expected, Vector3 actual)
     {
         Assert.True((expected - actual).magnitude < 0.01f, $"expected ({expected.x}, {expected.y}, {expected.z}), got ({actual.x}, {actual.y}, {actual.z})");
