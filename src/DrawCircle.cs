@@ -29,11 +29,11 @@ public class DrawCircle : MonoBehaviour {
         Vector3 pos;
         float theta = 0f;
 
-        // Theta is stepped before the first point, so point 0 sits at 2π·0.01 rather than 0.
+        // Theta is stepped before the first point, so point 0 sits at 0.01 rad rather than 0.
         for(int i = 0; i < size; i++)
         {  
             //Using the unit circle to find each point on the circumference
-            theta += (2.0f*Mathf.PI*theta_scale);
+            theta += theta_scale;
             float x = radius*Mathf.Cos(theta);
             float y = radius*Mathf.Sin(theta);
             x += gameObject.transform.position.x;

@@ -184,9 +184,9 @@ public class FuncDoor : MonoBehaviour {
             //Start from the closed position and move
             if(doorIsOpen)
             {
-                // fractionComplete rises past 1 before stopping; Slerp clamps t, so the door ends
+                // fractionComplete rises past 1 before stopping; Lerp clamps t, so the door ends
                 // at targetPosition.
-                doorObject.transform.position = Vector3.Slerp(startPosition, targetPosition, fractionComplete);
+                doorObject.transform.position = Vector3.Lerp(startPosition, targetPosition, fractionComplete);
             }
             
             //Start from the open position and move
@@ -194,7 +194,7 @@ public class FuncDoor : MonoBehaviour {
             {
                 // With canCloseDoor false, a close starts a timed animation that never moves the
                 // door.
-                doorObject.transform.position = Vector3.Slerp(targetPosition, startPosition, fractionComplete);
+                doorObject.transform.position = Vector3.Lerp(targetPosition, startPosition, fractionComplete);
             }
 
             //Stop animating when we reach the end of the timer

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 
@@ -24,6 +25,9 @@ public class GizmoController : MonoBehaviour {
     public bool drawGizmosInPlayMode = false;
 
     private bool hasSetEditorStartPos = false;
+
+    // The parent each rider had before it entered, given back when it leaves.
+    private Dictionary<Transform, Transform> riderParents = new Dictionary<Transform, Transform>();
 
 
 
@@ -121,7 +125,7 @@ public class GizmoController : MonoBehaviour {
         for (int i = 0; i < size; i++)
         {
             //Using the unit circle to find each point on the circumference
-            theta += (2.0f * Mathf.PI * theta_scale);
+            theta += theta_scale;
             // Uses lengthX and lengthY as semi-axes, matching the range of motion in Update.
             float x = lengthX * Mathf.Cos(theta);
             float y = lengthY * Mathf.Sin(theta);
@@ -151,6 +155,8 @@ public class GizmoController : MonoBehaviour {
 
     void OnDrawGizmos()
     {
+        // Out of play mode Start has not run, so the gizmos centre on where the object stands.
+        if (!Application.isPlaying) startPos = transform.position;
 
         //Ellipse XY
         if (drawEllipseInEditorXY == true)
@@ -173,8 +179,6 @@ public class GizmoController : MonoBehaviour {
                 theta += (2.0f * Mathf.PI * theta_scale);
                 float x = lengthX * Mathf.Cos(theta);
                 float y = lengthY * Mathf.Sin(theta);
-                // startPos is zero before Start runs, so in edit mode the ellipse draws around the
-                // world origin.
                 x += startPos.x;
                 y += startPos.y;
                 pos = new Vector3(x, y, startPos.z);
@@ -257,14 +261,17 @@ public class GizmoController : MonoBehaviour {
     {
             // Parenting carries riders with the platform; any collider entering is re-parented,
             // not just the player.
+            if (other.transform.parent != transform) riderParents[other.transform] = other.transform.parent;
             other.transform.parent = transform;
     }
 
     void OnTriggerExit(Collider other)
     {
-            // Clears the parent outright, so anything that had its own parent before entering
-            // loses it.
-            other.gameObject.transform.parent = null;
+            // Gives back the parent the rider had before entering.
+            Transform parent;
+            riderParents.TryGetValue(other.transform, out parent);
+            riderParents.Remove(other.transform);
+            other.gameObject.transform.parent = parent;
     }
 
 }

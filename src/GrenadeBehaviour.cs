@@ -23,6 +23,9 @@ public class GrenadeBehaviour : MonoBehaviour
 
  public bool hasImpacted;
 
+ // The root prefab it was spawned under, kept in case a moving platform takes it as a rider.
+ private GameObject root;
+
 void Awake()
 {
     // Set in Awake so the launch sound plays at the current game speed from its first frame.
@@ -32,6 +35,7 @@ void Awake()
  void Start()
  {
   particleTrail = GetComponent<ParticleSystem>();
+  root = transform.parent.gameObject;
      
   // GetComponentInChildren also finds this object's own sources, so this may replace the assigned
   // audSrc.
@@ -77,8 +81,9 @@ void Awake()
 
  void CleanUp()
  {
-  // Destroys the parent, so this object must be spawned as a child of a root prefab.
-  Destroy(transform.parent.gameObject);
+  // Destroys the root it was spawned under, and itself in case it is riding elsewhere.
+  Destroy(root);
+  Destroy(gameObject);
  }
 
  void OnCollisionEnter(Collision other)

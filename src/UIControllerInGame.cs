@@ -110,7 +110,8 @@ public class UIControllerInGame : MonoBehaviour
         UpdateTimer();
     }
     private void ShowWinningTime() {
-        timer = gm.winningTime;
+        // Rounded to the millisecond first, so 0.9995 s or more carries into the seconds.
+        timer = Mathf.Round(gm.winningTime * 1000) / 1000;
         // Worked example: 125.4567 s gives 2 min, 5 s and 457 ms, shown as 02:05.457.
         float minutes = Mathf.Floor(timer / 60);
         float seconds = Mathf.Floor(timer - minutes * 60);

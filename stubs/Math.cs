@@ -43,16 +43,10 @@ namespace UnityEngine
             return (a - b).magnitude;
         }
 
-        // Turns the direction and blends the length; t is clamped to 0..1.
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
+        // Blends straight from a to b; t is clamped to 0..1.
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
-            t = Mathf.Clamp01(t);
-            Vector3 from = a.normalized, to = b.normalized;
-            float angle = (float)Math.Acos(Math.Clamp(from.x * to.x + from.y * to.y + from.z * to.z, -1f, 1f));
-            if (a.magnitude < 1e-5f || b.magnitude < 1e-5f || Math.Sin(angle) < 1e-5f)
-                return a + (b - a) * t;
-            Vector3 direction = (from * (float)Math.Sin((1 - t) * angle) + to * (float)Math.Sin(t * angle)) / (float)Math.Sin(angle);
-            return direction * (a.magnitude + (b.magnitude - a.magnitude) * t);
+            return a + (b - a) * Mathf.Clamp01(t);
         }
     }
 

@@ -53,6 +53,7 @@ namespace UnityEngine
     public static class Application
     {
         public static bool hasQuit;
+        public static bool isPlaying = true;
 
         public static void Quit()
         {

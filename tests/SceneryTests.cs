@@ -63,7 +63,7 @@ public class SceneryTests : SceneTest
         Assert.Equal(629, line.positionCount);
         for (int i = 0; i < line.positionCount; i += 100)
             Assert.Equal(3f, Vector3.Distance(new Vector3(1, 2, 0), line.GetPosition(i)), 3);
-        AssertNear(new Vector3(1 + 3 * Mathf.Cos(0.02f * Mathf.PI), 2 + 3 * Mathf.Sin(0.02f * Mathf.PI), 0), line.GetPosition(0));
+        AssertNear(new Vector3(1 + 3 * Mathf.Cos(0.01f), 2 + 3 * Mathf.Sin(0.01f), 0), line.GetPosition(0));
     }
 
     [Fact]
@@ -79,7 +79,7 @@ public class SceneryTests : SceneTest
         AssertNear(new Vector3(5 + 2 * Mathf.Cos(0.6f), Mathf.Sin(0.3f), 1), platform.transform.position);
         LineRenderer line = platform.GetComponent<LineRenderer>();
         Assert.True(line.enabled);
-        AssertNear(new Vector3(5 + 2 * Mathf.Cos(0.02f * Mathf.PI), Mathf.Sin(0.02f * Mathf.PI), 1), line.GetPosition(0));
+        AssertNear(new Vector3(5 + 2 * Mathf.Cos(0.01f), Mathf.Sin(0.01f), 1), line.GetPosition(0));
         platform.drawEllipseHighlightInGame = false;
         Engine.Step(0.1f);
         Assert.False(line.enabled);
@@ -113,6 +113,20 @@ public class SceneryTests : SceneTest
         Engine.Step(0.1f);
         Assert.Null(rider.transform.parent);
         AssertNear(dropped, rider.transform.position);
+
+        // A grenade passing through goes back under its root; one exploding on board leaves the
+        // platform standing.
+        Collider passing = Object.Instantiate(GameScene.BuildGrenade(), Vector3.zero, Quaternion.identity).GetComponentInChildren<Collider>();
+        Collider riding = Object.Instantiate(GameScene.BuildGrenade(), Vector3.zero, Quaternion.identity).GetComponentInChildren<Collider>();
+        Transform root = passing.transform.parent;
+        Engine.Step(0.1f);
+        platform.gameObject.SendMessage("OnTriggerEnter", passing);
+        platform.gameObject.SendMessage("OnTriggerExit", passing);
+        platform.gameObject.SendMessage("OnTriggerEnter", riding);
+        Assert.Same(root, passing.transform.parent);
+        Frames(4.5f);
+        Assert.Null(GameObject.Find("GrenadeRoot") ?? GameObject.Find("Grenade"));
+        Assert.NotNull(GameObject.Find("Platform"));
     }
 
     [Fact]
