@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Weapons, grenades, hazards, keys, doors, the level end, stings and portals (J10 to J18).
+/// Weapons, grenades, hazards, keys, doors, the level end, stings and portals.
 /// </summary>
 public class GameplayTests : SceneTest
 {

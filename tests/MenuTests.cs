@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Menus, settings, pause, HUD and player (J1 to J9), through the scene that the example builds.
+/// Menus, settings, pause, HUD and player, through the scene that the example builds.
 /// </summary>
 public class MenuTests : SceneTest
 {

@@ -2,8 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Day/night, fog, circles, platforms, markers, the solar system, ships, waypoints and start-up
-/// (J19 to J27).
+/// Day/night, fog, circles, platforms, markers, the solar system, ships, waypoints and start-up.
 /// </summary>
 public class SceneryTests : SceneTest
 {
