@@ -66,13 +66,12 @@ public class DayNightCycleController : MonoBehaviour {
         // ReadPixels copies from RenderTexture.active, so the line above must come first.
         renderTex2D.ReadPixels(new Rect(0, 0, renderTex.width, renderTex.height), 0, 0);
         renderTex2D.Apply();
-        Color[] pix = renderTex2D.GetPixels();
         // Four fixed sample points in the 32x32 grid stand in for light sensors; each takes the
         // mean of r, g and b.
         Color topLeft = renderTex2D.GetPixel(17, 29);
         Color botLeft = renderTex2D.GetPixel(10, 16);
-        Color midMid = renderTex2D.GetPixel(16 + 0, 7 + 0);
-        Color botRight = renderTex2D.GetPixel(25 + 0, 8 + 0);
+        Color midMid = renderTex2D.GetPixel(16, 7);
+        Color botRight = renderTex2D.GetPixel(25, 8);
        // The mean of the four samples, scaled by lightMultiplier; four white samples give 1.
        float sensorsSensed =  lightMultiplier * (((topLeft.r + topLeft.g + topLeft.b) / 3)  + (botLeft.r + botLeft.g + botLeft.b) / 3 + (midMid.r + midMid.g + midMid.b) / 3 + (botRight.r + botRight.g + botRight.b) / 3) / 4;
 

@@ -178,7 +178,6 @@ namespace UnityEngine
         // Uploads to the graphics card in the engine; the pixels read here are already in place.
         public void Apply() { }
 
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
     }
 
