@@ -66,7 +66,7 @@ public class FuncDoor : MonoBehaviour {
         openUpRot = new Vector3(defaultRot.x, defaultRot.y + doorOpenAngle, defaultRot.z);
 
         //Calculate - offset for open door
-        openDownRot = new Vector3(defaultRot.x, defaultRot.y + -doorOpenAngle, defaultRot.z);
+        openDownRot = new Vector3(defaultRot.x, defaultRot.y - doorOpenAngle, defaultRot.z);
 
         //Get a reference to the transform of the object to animate
         startTransform = doorObject.transform;
@@ -232,10 +232,10 @@ public class FuncDoor : MonoBehaviour {
         if (_keyNames.Length > 0)
         {
             //Then use each key to check if we can unlock the door
-            foreach (string _string in _keyNames)
+            foreach (string _keyName in _keyNames)
             {
                 //If one of our keys owns the righ name, then open the door
-                if (_string != null && _string == requiredKeyName)
+                if (_keyName != null && _keyName == requiredKeyName)
                 {
                     // Duplicate matching keys replay the unlock sound once for each copy.
                     isLocked = false;
