@@ -61,7 +61,7 @@ void Awake()
   {
       hasImpacted = true;
 
-   GameObject _Explosion = Instantiate(explosion, transform.position, Quaternion.identity) as GameObject;
+   GameObject _Explosion = Instantiate(explosion, transform.position, Quaternion.identity);
    Destroy(_Explosion, 3f);
 
    GetComponent<MeshRenderer>().enabled = false;
