@@ -21,10 +21,6 @@ public class GameManager : MonoBehaviour {
 
 
 
-    /// <summary>
-    /// Per-difficulty generation limits follow; suffixes 0, 1 and 2 line up with difficultyLevel
-    /// values capped at 2 in LevelEndZone.
-    /// </summary>
     public int menuState = 1;
 
     public bool usingXboxController = false;
@@ -59,6 +55,10 @@ public class GameManager : MonoBehaviour {
 
 
 
+    /// <summary>
+    /// Per-difficulty generation limits follow; suffixes 0, 1 and 2 line up with difficultyLevel
+    /// values capped at 2 in LevelEndZone.
+    /// </summary>
     public int rows_min_diff0 = 2;
     public int rows_max_diff0 = 3;
     public int cols_min_diff0 = 2;
