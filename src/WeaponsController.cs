@@ -16,7 +16,6 @@ public class WeaponsController : MonoBehaviour
     public PlayerWeapon activeWeapon;
     public ParticleSystem particles_muzzleflash;
     
-    [Header("AMMO")]
     public float triggerAxisValue;
     [Header("AMMO")]
     public int ammo_MGBullets;
